@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 using System.Windows.Shapes;
 using System.Windows;
-using Infragistics.Windows.Themes;
 
 namespace XamTreeView
 {
