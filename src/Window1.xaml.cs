@@ -81,9 +81,9 @@ namespace XamTreeView
 					//Cannot expand a file node.
 				}
 			}
-			catch(UnauthorizedAccessException)
+			catch(Exception ex) when(ex is UnauthorizedAccessException || ex is IOException)
 			{
-				// An unreadable folder loses its arrow, so it cannot be expanded again.
+				// A folder that can't be read, or is gone, loses its arrow, so it cannot be expanded again.
 				e.Record.ExpansionIndicatorVisibility = Visibility.Hidden;
 			}
 		}
